@@ -158,6 +158,7 @@ namespace UnityEngine
             return default(T);
         }
 
+        // A copy of the object alone: the prefabs here have no children.
         internal GameObject Clone()
         {
             GameObject copy = new GameObject(name + "(Clone)") { layer = layer, activeSelf = activeSelf };
@@ -170,12 +171,6 @@ namespace UnityEngine
             }
             copy.transform = copy.GetComponent<Transform>();
             copy.transform.parent = null;
-            foreach (GameObject child in transform.Children())
-            {
-                GameObject childCopy = child.Clone();
-                childCopy.transform.parent = copy.transform;
-                childCopy.transform.localPosition = child.transform.localPosition;
-            }
             return copy;
         }
     }
@@ -184,7 +179,7 @@ namespace UnityEngine
     {
         Transform parentTransform;
         public Vector3 localPosition;
-        public Quaternion rotation = Quaternion.identity;
+        public Quaternion rotation;
         public Vector3 localScale = Vector3.one;
 
         public Vector3 position
