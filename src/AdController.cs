@@ -63,6 +63,10 @@ public class AdController : MonoBehaviour {
         {
             Advertisement.Show("rewardedVideo", options);
         }
+        else
+        {
+            RewardedAdCallbackhandler(ShowResult.Failed);
+        }
     }
 
     void AdCallbackhandler(ShowResult result)
@@ -83,8 +87,8 @@ public class AdController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every outcome sets finished, so GameManager's wait ends even on a failure or skip. Only
-    /// Finished grants the reward.
+    /// Every outcome sets finished, so GameManager's wait ends even on a failure or skip; no ad
+    /// ready counts as a failure. Only Finished grants the reward.
     /// </summary>
     void RewardedAdCallbackhandler(ShowResult result)
     {
