@@ -313,7 +313,6 @@ public class MoneyOrDeath : MonoBehaviour {
         smash.transform.position = recPos;
         smash.enabled = true;
 
-        Vector3 offset = smash.transform.localScale;
         // 50 steps of 0.05 s grow the scale by 0.5 over about 2.5 s. The extra 1 s wait follows
         // before the game-over panel.
         for (int i = 0; i < 50; i++)
